@@ -1,0 +1,9 @@
+using Fusion;
+using UnityEngine;
+
+/// <summary>
+/// Base type for weapons that hit instead of shoot.
+/// </summary>
+public abstract class Hitter : Weapon
+{
+}

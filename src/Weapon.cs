@@ -1,0 +1,21 @@
+using UnityEngine;
+using Fusion;
+
+public enum WeaponType
+{
+    gun,
+    launcher,
+}
+public class Weapon : NetworkBehaviour
+{
+    public WeaponType weaponType;
+    public override void Spawned()
+    {
+        // On peers without state authority the rigidbody is kinematic, so local physics does not
+        // move the weapon.
+        if(Object.HasStateAuthority is false)
+        {
+            this.GetComponent<Rigidbody>().isKinematic = true;
+        }
+    }
+}
