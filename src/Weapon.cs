@@ -1,11 +1,6 @@
 using UnityEngine;
 using Fusion;
 
-public enum WeaponType
-{
-    gun,
-    launcher,
-}
 public class Weapon : NetworkBehaviour
 {
     public WeaponType weaponType;
