@@ -1,0 +1,15 @@
+// Registers the example's scenes with the SceneManager stand-in by build index, after the prefabs.
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+static partial class Scenes
+{
+    public static void Register()
+    {
+        LayerMask.AddLayer(Build.GroundLayer, "Ground");
+        LayerMask.AddLayer(Build.PlayerLayer, "Player");
+        LayerMask.AddLayer(10, "Ball");
+        Prefabs.Make();
+        SceneManager.Register(0, "MainMenu", MainMenu);
+    }
+}
