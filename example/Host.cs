@@ -225,7 +225,7 @@ public static class Host
         var parts = path.Split('.');
         string member = parts[^1], component = parts[^2], name = string.Join(".", parts.Take(parts.Length - 2));
         var g = Need(name);
-        var c = g.GetComponentsInChildren<Component>(true).Where(x => x.gameObject == g)
+        object c = component == "GameObject" ? g : g.GetComponentsInChildren<Component>(true).Where(x => x.gameObject == g)
             .FirstOrDefault(x => Enumerable.Range(0, 8).Select(i => BaseName(x.GetType(), i)).Contains(component))
             ?? throw new ArgumentException($"{name} has no {component}");
         for (Type t = c.GetType(); t != null; t = t.BaseType)
