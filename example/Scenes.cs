@@ -4,6 +4,8 @@ using UnityEngine.SceneManagement;
 
 static partial class Scenes
 {
+    static void Playground() { }
+
     public static void Register()
     {
         LayerMask.AddLayer(Build.GroundLayer, "Ground");
@@ -11,5 +13,8 @@ static partial class Scenes
         LayerMask.AddLayer(10, "Ball");
         Prefabs.Make();
         SceneManager.Register(0, "MainMenu", MainMenu);
+        SceneManager.Register(1, "BattleLobby", BattleLobby);
+        SceneManager.Register(2, "DesertArena", DesertArena);
+        SceneManager.Register(3, "IceArena", IceArena);
     }
 }

@@ -91,7 +91,7 @@ public class GameManager : MonoBehaviour
         {
             NetworkManager.Instance._battleUIScript.RPC_CountDownUpdate(delay);
 
-            yield return new WaitForSeconds(1.0f);
+            yield return new WaitForSecondsRealtime(1.0f);
             delay--;
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for the Photon cloud that Fusion's runners talk to: an in-process list of sessions (name, scene,
-// players, max). Runners in the session lobby hear the list now and on every change. The host program plays the
+// players, max). Runners in the session lobby hear the list on the frame after they enter it and on every change. The host program plays the
 // other machines through HostRemote, JoinRemote and LeaveRemote.
 using System.Collections.Generic;
 using System.Linq;
@@ -28,6 +28,7 @@ namespace Fusion
 
         static readonly List<Session> sessions = new List<Session>();
         static readonly List<NetworkRunner> lobby = new List<NetworkRunner>();
+        static readonly List<NetworkRunner> arrived = new List<NetworkRunner>();
 
         internal static Session Open(string name, int scene, int maxPlayers, NetworkRunner host, byte[] token, out ShutdownReason reason)
         {
@@ -70,10 +71,18 @@ namespace Fusion
             Changed();
         }
 
+        // The first list reaches a runner that enters the lobby on the next frame.
         internal static void EnterLobby(NetworkRunner runner)
         {
             if (!lobby.Contains(runner)) lobby.Add(runner);
-            runner.SessionListUpdated(List());
+            arrived.Add(runner);
+        }
+
+        internal static void Deliver()
+        {
+            var list = arrived.Where(lobby.Contains).ToList();
+            arrived.Clear();
+            foreach (var r in list) r.SessionListUpdated(List());
         }
 
         static List<SessionInfo> List() => sessions.Select(s => new SessionInfo
@@ -117,6 +126,8 @@ namespace Fusion
             var player = new PlayerRef(playerId);
             Session session = sessions.FirstOrDefault(s => s.Players.Contains(player) && (s.Local == null || s.Local.LocalPlayer != player));
             if (session == null) { Debug.LogError($"No other machine's player {player} is in a session"); return; }
+            // The first player of a session another machine hosts is that host: its leaving closes the session.
+            if (session.Players[0] == player && !(session.Local?.IsServer ?? false)) sessions.Remove(session);
             session.Players.Remove(player);
             Changed();
             session.Local?.PlayerLeft(player);
@@ -126,6 +137,7 @@ namespace Fusion
         {
             sessions.Clear();
             lobby.Clear();
+            arrived.Clear();
         }
     }
 }

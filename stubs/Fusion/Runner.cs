@@ -218,6 +218,7 @@ namespace Fusion
 
         internal static void TickAll()
         {
+            PhotonCloud.Deliver();
             foreach (var r in runners.ToList())
                 if (r != null && r.IsRunning) r.Tick();
         }

@@ -322,6 +322,7 @@ namespace UnityEngine
             try
             {
                 copy = CopyTree(source, null, map);
+                copy.name = source.name + "(Clone)";
                 foreach (var pair in map.ToList())
                     if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
                 if (parent != null) copy.transform.SetParent(parent, false);
@@ -362,7 +363,7 @@ namespace UnityEngine
             {
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly) continue;
                     bool serialized = engineType || f.IsPublic || f.IsDefined(typeof(SerializeField)) || f.Name.EndsWith(">k__BackingField");
                     if (serialized) f.SetValue(to, Remap(f.GetValue(from), map));
                 }
