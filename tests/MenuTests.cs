@@ -85,13 +85,13 @@ public class MenuTests : GameTest
     [Fact]
     public void J54_SceneByName()
     {
+        Do("call SceneLoader LoadNewScene Nowhere", "frames 1");
+        Assert.Contains(Log, l => l.Contains("'Nowhere' couldn't be loaded"));
+        Assert.True(Shown("TitlePage"));
         Do("call SceneLoader LoadNewScene BattleLobby", "frames 1");
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Assert.False(Shown("TitlePage"));
         Assert.True(Shown("BattleLobby"));
         Assert.True(Shown("NetworkManager"));
-        Do("call SceneLoader LoadNewScene Nowhere", "frames 1");
-        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
-        Assert.Contains(Log, l => l.Contains("'Nowhere' couldn't be loaded"));
     }
 }
