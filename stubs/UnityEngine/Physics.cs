@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's physics: Rigidbody, the box, sphere and character-controller colliders, FixedJoint
 // and ConfigurableJoint, and Physics (the plain step the engine runs each frame, raycasts, overlap queries and
-// the collision and trigger messages). Colliders are axis-aligned boxes or spheres scaled by lossy scale.
+// the collision and trigger messages). Colliders are axis-aligned boxes or spheres scaled by lossy scale; a body
+// pushed out of the ground loses its speed into it and slides with Unity's default friction.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -243,9 +244,18 @@ namespace UnityEngine
                         Vector3 n = push.normalized;
                         float into = Vector3.Dot(b.velocity, n);
                         if (into < 0) b.velocity -= n * into;
+                        b.velocity = Friction(b.velocity, n, dt);
                     }
             }
             Contacts(Colliders());
+        }
+
+        // Sliding along a surface slows by Unity's default friction, 0.6 g.
+        static Vector3 Friction(Vector3 v, Vector3 n, float dt)
+        {
+            Vector3 along = v - n * Vector3.Dot(v, n);
+            float speed = along.magnitude, loss = 0.6f * -gravity.y * dt;
+            return speed <= loss ? v - along : v - along / speed * loss;
         }
 
         // Sends enter and exit for the pairs that begin or stop overlapping.
