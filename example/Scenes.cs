@@ -4,7 +4,6 @@ using UnityEngine.SceneManagement;
 
 static partial class Scenes
 {
-    static void Playground() { }
 
     public static void Register()
     {

@@ -8,17 +8,7 @@ using Xunit;
 
 public class PlayerTests : GameTest
 {
-    protected static PlayerAvatarScript Me => Get<PlayerAvatarScript>("[Player:1] Avatar");
-    protected static PlayerAvatarScript Other => Get<PlayerAvatarScript>("[Player:2] Avatar");
     static Rigidbody BodyRb(PlayerAvatarScript a) => a.ragdollPlayer.GetComponent<Rigidbody>();
-
-    // The local host in the lobby, standing on the ground; with a second player whose avatar is spawned too.
-    protected static void Lobby(bool two = false)
-    {
-        Do("call NetworkRunnerHandler CreateGame Room 1", "frames 2");
-        if (two) Do("join Room", "call \"[Player:2] Controller\" RPC_SpawnAvatar 3");
-        Do("frames 30");
-    }
 
     [Fact]
     public void J17_Input()
