@@ -209,6 +209,7 @@ public static class Host
                 else if (t == typeof(float)) values[i] = Num(s);
                 else if (t == typeof(bool)) values[i] = bool.Parse(s);
                 else if (t.IsEnum) values[i] = Enum.Parse(t, s, true);
+                else if (t == typeof(PlayerRef)) values[i] = new PlayerRef(int.Parse(s.Trim('[', ']').Replace("Player:", "")));
                 else if (t == typeof(GameObject)) values[i] = Need(s);
                 else if (typeof(Component).IsAssignableFrom(t)) values[i] = Need(s).GetComponent(t) ?? throw new ArgumentException();
                 else return false;

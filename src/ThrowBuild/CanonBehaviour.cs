@@ -63,7 +63,7 @@ namespace ThrowBuild
 
         public void CanonMoveLeft()
         {
-            transform.Rotate(Vector3.up, leftRightRotationSpeed * Time.deltaTime, Space.Self);
+            transform.Rotate(Vector3.down, leftRightRotationSpeed * Time.deltaTime, Space.Self);
         }
 
         public void CanonMoveRight()

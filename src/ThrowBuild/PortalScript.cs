@@ -5,7 +5,7 @@ namespace ThrowBuild
 {
     /// <summary>
     /// On contact with a Player-tagged object, points its PortalPlayerBehaviour at this portal's
-    /// sibling exit.
+    /// sibling exit and starts its fade.
     /// </summary>
     public class PortalScript : NetworkBehaviour
     { 
@@ -27,6 +27,7 @@ namespace ThrowBuild
                         // Requires a sibling named "PortalExit" under this portal's parent; Find
                         // returns null otherwise.
                         portalPlayerBehaviour.portalExitPosition = transform.parent.Find("PortalExit");
+                        portalPlayerBehaviour.timerCountStarter = true;
                     }
                 }
             }

@@ -65,6 +65,7 @@ namespace Fusion
         public bool IsValid => Id.IsValid && Runner != null && !destroyed;
         public bool HasStateAuthority => Runner != null && Runner.IsServer;
         public bool HasInputAuthority => Runner != null && InputAuthority.IsRealPlayer && InputAuthority == Runner.LocalPlayer;
+        public void AssignInputAuthority(PlayerRef player) => InputAuthority = player;
     }
 
     public abstract class SimulationBehaviour : MonoBehaviour
