@@ -95,7 +95,7 @@ static partial class Scenes
         }
     }
 
-    static void Pistol(Transform parent, string name, Vector3 position, bool active = true)
+    static GameObject Pistol(Transform parent, string name, Vector3 position, bool active = true)
     {
         var g = Box(name, parent, position, new Vector3(0.6f, 0.6f, 0.8f), true, "Weapon");
         g.SetActive(active);
@@ -106,6 +106,7 @@ static partial class Scenes
             p.spawnBulletPosition = Obj("Muzzle", g.transform, new Vector3(0, 0, 0.7f)).transform;
             p.bulletHeading = Obj("Heading", g.transform, new Vector3(0, 0, 1.7f)).transform;
         });
+        return g;
     }
 
     static void ShotGun(Transform parent, Vector3 position)

@@ -15,5 +15,6 @@ static partial class Scenes
         SceneManager.Register(1, "BattleLobby", BattleLobby);
         SceneManager.Register(2, "DesertArena", DesertArena);
         SceneManager.Register(3, "IceArena", IceArena);
+        SceneManager.Register(4, "Tutorial", Tutorial);
     }
 }

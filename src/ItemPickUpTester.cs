@@ -30,7 +30,7 @@ public class ItemPickUpTester : NetworkBehaviour
             if (holdTester.canvas5Coroutine != null)
             {
                 // HoldTester의 Canvas5 실행 중단
-                StopCoroutine(holdTester.canvas5Coroutine);
+                holdTester.StopCoroutine(holdTester.canvas5Coroutine);
                 holdTester.canvas5Coroutine = null;
                 holdTester.canvas5.gameObject.SetActive(false); // Canvas5 비활성화
             }

@@ -34,7 +34,7 @@ public class JumpTester : NetworkBehaviour
                 if (moveTester.canvas1Coroutine != null)
                 {
                     // MoveTester의 Canvas1 실행 중단
-                    StopCoroutine(moveTester.canvas1Coroutine);
+                    moveTester.StopCoroutine(moveTester.canvas1Coroutine);
                     moveTester.canvas1Coroutine = null;
                     moveTester.canvas1.gameObject.SetActive(false); // Canvas1 비활성화
                 }

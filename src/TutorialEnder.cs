@@ -27,9 +27,8 @@ public class TutorialEnder : NetworkBehaviour
         {
             if (bombTester.canvas8Coroutine != null)
             {
-                // Stopping another object's coroutine from here may not halt it, so the panel is
-                // also hidden by hand.
-                StopCoroutine(bombTester.canvas8Coroutine);
+                // The coroutine is stopped on BombTester, which started it, and the panel hidden.
+                bombTester.StopCoroutine(bombTester.canvas8Coroutine);
                 bombTester.canvas8Coroutine = null;
                 bombTester.canvas8.gameObject.SetActive(false);
 
@@ -37,7 +36,7 @@ public class TutorialEnder : NetworkBehaviour
 
             if (bombTester.canvas9Coroutine != null)
             {
-                StopCoroutine(bombTester.canvas9Coroutine);
+                bombTester.StopCoroutine(bombTester.canvas9Coroutine);
                 bombTester.canvas9Coroutine = null;
                 bombTester.canvas9.gameObject.SetActive(false);
 
