@@ -87,7 +87,7 @@ namespace Fusion
 
         static List<SessionInfo> List() => sessions.Select(s => new SessionInfo
         {
-            Name = s.Name, PlayerCount = s.Players.Count, MaxPlayers = s.MaxPlayers, IsOpen = s.Players.Count < s.MaxPlayers,
+            Name = s.Name, PlayerCount = s.Players.Count, MaxPlayers = s.MaxPlayers,
         }).ToList();
 
         static void Changed()

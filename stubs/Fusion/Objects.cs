@@ -54,7 +54,6 @@ namespace Fusion
         }
 
         internal GameObject Prefab => prefabs[index];
-        public bool IsValid => index > 0;
     }
 
     public class NetworkObject : Behaviour
@@ -62,7 +61,6 @@ namespace Fusion
         public NetworkId Id { get; internal set; }
         public PlayerRef InputAuthority { get; internal set; }
         public NetworkRunner Runner { get; internal set; }
-        public bool IsValid => Id.IsValid && Runner != null && !destroyed;
         public bool HasStateAuthority => Runner != null && Runner.IsServer;
         public bool HasInputAuthority => Runner != null && InputAuthority.IsRealPlayer && InputAuthority == Runner.LocalPlayer;
         public void AssignInputAuthority(PlayerRef player) => InputAuthority = player;

@@ -35,7 +35,6 @@ namespace Fusion
         public string Name { get; internal set; }
         public int PlayerCount { get; internal set; }
         public int MaxPlayers { get; internal set; }
-        public bool IsOpen { get; internal set; }
     }
 
     public interface INetworkRunnerCallbacks

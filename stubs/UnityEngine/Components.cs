@@ -24,8 +24,7 @@ namespace UnityEngine
 
     public class Animation : Behaviour
     {
-        public bool isPlaying { get; private set; }
-        public bool Play() => isPlaying = true;
+        public bool Play() => true;
     }
 
     public class Material : Object
@@ -120,7 +119,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void Invoke() { foreach (var l in listeners.ToList()) l(); }
 
         internal UnityEvent Copy()
