@@ -61,11 +61,9 @@ public class SessionTests : GameTest
         Assert.Equal("0 / 3", Text("HeadCount_Text"));
         Assert.Equal("", Text("CountDown_Text"));
         Do("join Room");
-        Assert.True(Host2Controller("[Player:4] Controller"));
+        Assert.NotNull(GameObject.Find("[Player:4] Controller"));
         Assert.Equal("10", Text("CountDown_Text"));
     }
-
-    static bool Host2Controller(string name) => GameObject.Find(name) != null;
 
     [Fact]
     public void J7_JoiningASessionThatIsNotOpenFails()
