@@ -4,7 +4,8 @@ using Fusion;
 namespace ThrowBuild
 {
     /// <summary>
-    /// Fades the player's material to transparent over fadeDuration, then moves it under the exit and deactivates it.
+    /// Fades the player's material to transparent over fadeDuration, then moves it under the exit
+    /// and deactivates it.
     /// </summary>
     public class PortalPlayerBehaviour : NetworkBehaviour
     {
