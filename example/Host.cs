@@ -163,7 +163,7 @@ public static class Host
     // A public method, property or field of a component, as a UnityEvent or the inspector would reach it.
     static void Call(GameObject g, string member, List<string> args)
     {
-        foreach (var c in g.GetComponentsInChildren<Component>(true).Where(c => c.gameObject == g))
+        foreach (var c in g.GetComponents())
         {
             var type = c.GetType();
             foreach (var m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == member))
@@ -226,7 +226,7 @@ public static class Host
         var parts = path.Split('.');
         string member = parts[^1], component = parts[^2], name = string.Join(".", parts.Take(parts.Length - 2));
         var g = Need(name);
-        object c = component == "GameObject" ? g : g.GetComponentsInChildren<Component>(true).Where(x => x.gameObject == g)
+        object c = component == "GameObject" ? g : g.GetComponents()
             .FirstOrDefault(x => Enumerable.Range(0, 8).Select(i => BaseName(x.GetType(), i)).Contains(component))
             ?? throw new ArgumentException($"{name} has no {component}");
         for (Type t = c.GetType(); t != null; t = t.BaseType)
@@ -268,6 +268,7 @@ public static class Host
             }
     }
 
+    // The components on the object itself.
     static IEnumerable<Component> GetComponents(this GameObject g) => g.GetComponentsInChildren<Component>(true).Where(c => c.gameObject == g);
 
     static string Describe(Component c) => c switch

@@ -61,6 +61,7 @@ namespace Fusion
         public NetworkId Id { get; internal set; }
         public PlayerRef InputAuthority { get; internal set; }
         public NetworkRunner Runner { get; internal set; }
+        [NonSerialized] internal List<NetworkBehaviour> behaviours = new List<NetworkBehaviour>();
         public bool HasStateAuthority => Runner != null && Runner.IsServer;
         public bool HasInputAuthority => Runner != null && InputAuthority.IsRealPlayer && InputAuthority == Runner.LocalPlayer;
         public void AssignInputAuthority(PlayerRef player) => InputAuthority = player;

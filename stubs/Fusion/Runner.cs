@@ -164,13 +164,11 @@ namespace Fusion
             obj.Runner = this;
             obj.InputAuthority = inputAuthority;
             objects.Add(obj);
-            var own = Behaviours(obj);
-            foreach (var b in own) b.Object = obj;
-            foreach (var b in own) Safe(b.Spawned);
+            // Its own behaviours: those under it that no nested NetworkObject claims.
+            obj.behaviours = obj.GetComponentsInChildren<NetworkBehaviour>(true).Where(b => b.GetComponentInParent<NetworkObject>() == obj).ToList();
+            foreach (var b in obj.behaviours) b.Object = obj;
+            foreach (var b in obj.behaviours) Safe(b.Spawned);
         }
-
-        static List<NetworkBehaviour> Behaviours(NetworkObject obj) =>
-            obj.GetComponentsInChildren<NetworkBehaviour>(true).Where(b => b.GetComponentInParent<NetworkObject>() == obj).ToList();
 
         public void Despawn(NetworkObject obj)
         {
@@ -208,10 +206,10 @@ namespace Fusion
             objects.RemoveAll(o => o == null);
             var live = objects.ToList();
             foreach (var o in live)
-                foreach (var b in Behaviours(o))
+                foreach (var b in o.behaviours)
                     if (b != null && b.isActiveAndEnabled) Safe(b.FixedUpdateNetwork);
             foreach (var o in live)
-                foreach (var b in Behaviours(o))
+                foreach (var b in o.behaviours)
                     if (b != null && b.isActiveAndEnabled) Safe(b.Render);
         }
 

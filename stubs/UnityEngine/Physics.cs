@@ -247,7 +247,7 @@ namespace UnityEngine
                         b.velocity = Friction(b.velocity, n, dt);
                     }
             }
-            Contacts(Colliders());
+            Contacts(colliders);
         }
 
         // Sliding along a surface slows by Unity's default friction, 0.6 g.
