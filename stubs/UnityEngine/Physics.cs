@@ -213,8 +213,10 @@ namespace UnityEngine
             else ignored.Remove(Key(a, b));
         }
 
-        internal static List<Collider> Colliders() =>
-            Engine.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToList();
+        internal static List<Collider> Colliders() => Colliders(Engine.Live().Where(g => g.activeInHierarchy).ToList());
+
+        static List<Collider> Colliders(List<GameObject> active) =>
+            active.SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToList();
 
         static bool Moving(Rigidbody b) => b != null && !b.isKinematic;
 
@@ -231,7 +233,7 @@ namespace UnityEngine
             }
             foreach (var j in live.SelectMany(g => g.components.OfType<FixedJoint>())) j.Hold();
 
-            var colliders = Colliders();
+            var colliders = Colliders(live);
             var solid = colliders.Where(c => !c.isTrigger && !Moving(c.attachedRigidbody)).ToList();
             foreach (var b in bodies)
             {
