@@ -109,6 +109,7 @@ static class Prefabs
             var hand = Box("Hand" + s, root.transform, new Vector3(right ? 0.5f : -0.5f, 1.1f, 0.3f), new Vector3(0.2f, 0.2f, 0.2f), false, "Hand");
             hand.layer = PlayerLayer;
             var handRb = Body(hand);
+            handRb.mass = 0.1f; // a tenth of the body's, as a ragdoll's hand
             hand.Add<FixedJoint>(j => j.connectedBody = bodyRb);
             var joint = hand.Add<ConfigurableJoint>();
             hand.Add<Punch>(p => p.isRight = right);

@@ -68,14 +68,14 @@ public class PlayerTests : GameTest
         Assert.True(Me.LeftHandUp && Me.animator.GetBool("leftHandUp"));
         Do("wait 1.5", "up Q", "frames 1");
         Assert.False(Me.LeftHandUp);
-        Assert.Equal(Mathf.Lerp(50, 300, Me.LeftPunchChargeTime / 3), Me.leftHandRb.velocity.z, 1);
+        Assert.Equal(Mathf.Lerp(50, 300, Me.LeftPunchChargeTime / 3), Me.leftHandRb.velocity.z * Me.leftHandRb.mass, 1);
         Assert.True(Get<Punch>("HandL").IsPunching);
         Do("press Q");
         Assert.False(Me.LeftHandUp);
         Do("wait 0.5");
         Assert.False(Get<Punch>("HandL").IsPunching);
         Do("call \"Main Camera\" eulerAngles 40 0 0", "down Q", "wait 3.5", "up Q", "frames 1");
-        Assert.Equal(300f, Me.leftHandRb.velocity.z, 0);
+        Assert.Equal(300f, Me.leftHandRb.velocity.z * Me.leftHandRb.mass, 0);
         Assert.Equal(0f, Me.leftHandRb.velocity.y, 0);
     }
 
@@ -83,7 +83,10 @@ public class PlayerTests : GameTest
     public void J21_Hits()
     {
         Lobby(true);
-        Do("move \"[Player:1] Avatar\" 0 0 0", "press E", "move \"[Player:2] Avatar\" 0.5 0 0.5", "frames 1");
+        // Player 2 stands just in front of the right hand; the punch carries the hand into it.
+        Do("move \"[Player:1] Avatar\" 0 0 0", "move \"[Player:2] Avatar\" 0.5 0 0.75", "frames 5", "down E", "wait 3", "up E", "frames 3");
+        Assert.Equal(200f, Other.health);
+        Do("frames 1");
         Assert.Equal(170f, Other.health, 1);
         Assert.True(BodyRb(Other).velocity.z > 7);
         Assert.NotNull(GameObject.Find("HitEffect(Clone)"));

@@ -55,7 +55,10 @@ public class PlaygroundTests : GameTest
         Assert.Equal(0, Falling("firstice"));
         Do("frames 2");
         Assert.Equal(1, Falling("firstice"));
-        Do("wait 9.9");
+        // It falls freely past the blocks beside it onto the ground.
+        Do("frames 19");
+        Assert.Equal(0.5f, Layer("firstice").Single(r => !r.isKinematic).position.y, 3);
+        Do("wait 9.6");
         Assert.Equal(1, Falling("firstice"));
         Do("wait 10.2");
         Assert.Equal(2, Falling("firstice"));

@@ -154,7 +154,10 @@ namespace UnityEngine
             }
             transform.position = connected.position + connected.rotation * offset;
             transform.rotation = connected.rotation * relativeRotation;
-            if (own != null) own.velocity = connected.velocity;
+            if (own == null) return;
+            // Joined bodies move as one, their momentum shared; a kinematic connected body is not moved.
+            if (connected.isKinematic) own.velocity = connected.velocity;
+            else own.velocity = connected.velocity = (own.velocity * own.mass + connected.velocity * connected.mass) / (own.mass + connected.mass);
         }
     }
 
@@ -241,7 +244,7 @@ namespace UnityEngine
                 foreach (var c in colliders.Where(c => !c.isTrigger && c.attachedRigidbody == b))
                     foreach (var s in solid)
                     {
-                        if (ignored.Contains(Key(c, s)) || !Touch(c, s, 0f, out Vector3 push)) continue;
+                        if (ignored.Contains(Key(c, s)) || !Touch(c, s, 0f, out Vector3 push) || push == Vector3.zero) continue;
                         b.transform.position += push;
                         Vector3 n = push.normalized;
                         float into = Vector3.Dot(b.velocity, n);
