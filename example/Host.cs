@@ -248,20 +248,21 @@ public static class Host
     static string Show(object v) => v switch
     {
         null => "null",
-        Object o => o == null ? "null (destroyed)" : o.name,
+        Object o => o == null ? "null (destroyed)" : o.ToString(),
         float f => f.ToString("0.###", CultureInfo.InvariantCulture),
         string s => s,
         IEnumerable e => "[" + string.Join(", ", e.Cast<object>().Select(Show)) + "]",
         _ => v.ToString(),
     };
 
-    // What the screen shows: the scene, then every active object under a Canvas that holds UI, by path.
+    // What the screen shows: the scene, then every active object under a Canvas that holds UI, by path; as Unity
+    // draws it after the frame's destroys, not what goes then.
     static void Show()
     {
         var scene = SceneManager.GetActiveScene();
         Say($"scene {scene.buildIndex} {scene.name}; cursor {(Cursor.visible ? "visible" : "hidden")}, {Cursor.lockState}");
         foreach (var canvas in Object.FindObjectsOfType<Canvas>())
-            foreach (var t in canvas.GetComponentsInChildren<Transform>())
+            foreach (var t in canvas.GetComponentsInChildren<Transform>().Where(t => !Engine.Destroying(t.gameObject)))
             {
                 string what = string.Join(" ", t.gameObject.GetComponents().Select(Describe).Where(d => d != null));
                 if (what.Length > 0) Say($"  {Path(t)}: {what}");

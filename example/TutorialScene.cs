@@ -42,7 +42,8 @@ static partial class Scenes
         ender.canvas10 = canvases[10]; ender.bombTester = bomb;
         Pad<StunAlert>("StunAlert", -8, 3).canvas4 = canvases[4];
 
-        var jason = Box("Jason", null, new Vector3(-8, 0.5f, 8), new Vector3(0.6f, 1, 0.4f), false, "Player");
+        // Jason stands on the StunAlert pad, so it tracks him from the first step.
+        var jason = Box("Jason", null, new Vector3(-8, 0.6f, 3), new Vector3(0.6f, 1, 0.4f), false, "Player");
         jason.Add<NetworkObject>();
         Body(jason);
         var jasonAvatar = jason.Add<PlayerAvatarScript>(a =>

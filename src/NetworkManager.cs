@@ -68,6 +68,7 @@ public class NetworkManager : MonoBehaviour, INetworkRunnerCallbacks
             // main menu.
             _runner.Shutdown(true);
         }
+        _spawnedCharacters.Clear();
         SceneManager.LoadScene(0);
     }
     

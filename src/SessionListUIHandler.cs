@@ -29,7 +29,7 @@ public class SessionListUIHandler : MonoBehaviour
     {
         GameObject _item = Instantiate(sessionItemPrefab, sessionListContent);
         _item.name = sessionInfo.Name;
-        TMP_Text[] texts = _item.GetComponentsInChildren<TMP_Text>();
+        TMP_Text[] texts = _item.GetComponentsInChildren<TMP_Text>(true);
         texts[0].text = sessionInfo.Name;
         texts[1].text = sessionInfo.PlayerCount + " / " + sessionInfo.MaxPlayers;
         _item.GetComponent<Button>().onClick.AddListener(() => FindObjectOfType<NetworkRunnerHandler>().JoinGame(sessionInfo));

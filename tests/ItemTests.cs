@@ -210,8 +210,10 @@ public class ItemTests : GameTest
         highlight.ToggleHighlight(true);
         Assert.True(material.IsKeywordEnabled("_EMISSION"));
         Assert.Equal(new Color(1, 0.5f, 0).ToString(), material.GetColor("_EmissionColor").ToString());
+        Assert.Contains("keywords [_EMISSION]", Host.Get("HighlightCube.Renderer.material"));
         Do("call HighlightCube ToggleHighlight false");
         Assert.False(material.IsKeywordEnabled("_EMISSION"));
+        Assert.Contains("keywords []", Host.Get("HighlightCube.Renderer.material"));
     }
 
     [Fact]

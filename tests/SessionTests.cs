@@ -21,10 +21,18 @@ public class SessionTests : GameTest
         Assert.Equal("Looking for game sessions", Text("StatusText"));
         Do("frames 1");
         Assert.Equal("No game session found", Text("StatusText"));
-        Do("host Alpha", "join Alpha", "frames 1");
+        Do("host Alpha", "host Zed", "join Zed", "show");
+        // The screen is drawn after the frame's destroys: each session once, with its newest count.
+        Assert.Single(Log, l => l.EndsWith("SessionList/Zed: [button]"));
+        Assert.Contains("  Canvas/Pages/ServerListPage/SessionList/Zed/PlayerCount: \"2 / 4\"", Log);
+        Do("frames 1");
         Assert.False(Shown("StatusText"));
         Assert.Equal("Alpha", Text("SessionName"));
-        Assert.Equal("2 / 4", Text("PlayerCount"));
+        Assert.Equal("1 / 4", Text("PlayerCount"));
+        // A session opened while the page is hidden still gets a whole entry.
+        Do("click ServerBackButton", "host Later", "frames 1");
+        Assert.Empty(Errors);
+        Assert.Equal("1 / 4", global::Host.Find("Later").GetComponentsInChildren<TMP_Text>(true)[1].text);
     }
 
     [Fact]
@@ -78,6 +86,8 @@ public class SessionTests : GameTest
     [Fact]
     public void J8_Leave()
     {
+        // Player numbers start again in each session: leave takes the local session's player 2.
+        Do("host Other", "join Other");
         Host();
         Do("join Room", "frames 1");
         var remote = GameObject.Find("[Player:2] Controller");
@@ -168,10 +178,15 @@ public class SessionTests : GameTest
     {
         Host();
         var runner = Net._runner;
-        Do("call NetworkManager ReturnToMainMenu", "frames 2");
+        Do("join Room", "call NetworkManager ReturnToMainMenu", "frames 2");
         Assert.True(runner == null);
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
         Assert.True(Shown("TitlePage"));
+        Assert.Empty(Net._spawnedCharacters);
+        // Hosting again afterwards starts afresh.
+        Host("Room2");
+        Assert.Empty(Errors);
+        Assert.Single(Net._spawnedCharacters);
     }
 
     [Fact]

@@ -38,10 +38,16 @@ public class TutorialTests : GameTest
         Do("wait 2");
         StepOn(0, 26);
         Assert.Equal(new[] { 8 }, Shown());
-        Do("wait 2");
+        Do("wait 4");
+        Assert.Equal(new[] { 9 }, Shown());
+        Do("wait 1");
         StepOn(0, 32);
-        Assert.Equal(new[] { 10 }, Shown());
-        Do("wait 3", "frames 2");
+        // BombTester keeps its flag and shows prompt 9 again; the first showing was stopped on BombTester, so
+        // this one runs its full 3 s.
+        Assert.Equal(new[] { 9, 10 }, Shown());
+        Do("wait 2.5");
+        Assert.Equal(new[] { 9, 10 }, Shown());
+        Do("wait 0.5", "frames 2");
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
     }
 
@@ -59,8 +65,12 @@ public class TutorialTests : GameTest
         Do("wait 3.2");
         // The first prompt's coroutine was stopped, so it does not hide the second showing early.
         Assert.Equal(new[] { 1, 2 }, Shown());
+        Do("move Bomb 8 0.25 14", "frames 2", "wait 1");
         StepOn(0, 20);
-        Do("wait 4.1");
+        Do("move Bomb 0 0.25 -5", "frames 2", "move Bomb 8 0.25 14", "frames 2", "wait 3.2");
+        // Likewise prompt 5, stopped on HoldTester when the item step began, shows again for its full 4 s.
+        Assert.Equal(new[] { 5, 6 }, Shown());
+        Do("wait 1");
         StepOn(0, 26);
         Do("wait 2");
         StepOn(0, 32);
@@ -75,7 +85,7 @@ public class TutorialTests : GameTest
     public void J52_StunAlertAndJason()
     {
         Tutorial();
-        Do("move Jason -8 0.5 3", "frames 2", "move Jason -8 0.5 8", "frames 2", "press G");
+        Do("press G");
         Assert.True(Showing(4) && Showing(6) && Showing(7));
         Do("wait 4");
         Assert.False(Showing(4) || Showing(6) || Showing(7));

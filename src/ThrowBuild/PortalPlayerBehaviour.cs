@@ -4,8 +4,7 @@ using Fusion;
 namespace ThrowBuild
 {
     /// <summary>
-    /// Fades the player's material to transparent over fadeDuration, then moves it under the exit
-    /// and deactivates it.
+    /// Fades the player's material to transparent over fadeDuration, then deactivates the object.
     /// </summary>
     public class PortalPlayerBehaviour : NetworkBehaviour
     {
@@ -33,6 +32,13 @@ namespace ThrowBuild
             {
                 FadeOut();
             }
+        
+            // Update does not run on an inactive object, so this branch only matters if activeSelf
+            // is false while Update still runs.
+            if(!gameObject.activeSelf) 
+            {
+                gameObject.transform.SetParent( portalExitPosition, false );
+            }
         }
 
         public void FadeOut()
@@ -51,7 +57,6 @@ namespace ThrowBuild
                 // Resetting the timer and flag lets a later fade start from full opacity.
                 timerCountStarter = false;
                 timer = 0f;
-                gameObject.transform.SetParent( portalExitPosition, false );
                 gameObject.SetActive(false);
             }
         }

@@ -124,7 +124,9 @@ namespace Fusion
         public static void LeaveRemote(int playerId)
         {
             var player = new PlayerRef(playerId);
-            Session session = sessions.FirstOrDefault(s => s.Players.Contains(player) && (s.Local == null || s.Local.LocalPlayer != player));
+            // The player of the local runner's session first: numbers start again in each session.
+            Session session = sessions.Where(s => s.Players.Contains(player) && (s.Local == null || s.Local.LocalPlayer != player))
+                .OrderBy(s => s.Local == null).FirstOrDefault();
             if (session == null) { Debug.LogError($"No other machine's player {player} is in a session"); return; }
             // The first player of a session another machine hosts is that host: its leaving closes the session.
             if (session.Players[0] == player && !(session.Local?.IsServer ?? false)) sessions.Remove(session);

@@ -48,6 +48,10 @@ namespace UnityEngine
         public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
         public void SetColor(string property, Color value) => colors[property] = value;
         public Color GetColor(string property) => colors.TryGetValue(property, out var c) ? c : default;
+
+        // The name with the enabled keywords and the colours set, as the inspector shows a material.
+        public override string ToString() =>
+            $"{name} keywords [{string.Join(", ", keywords)}] colours [{string.Join(", ", colors.Select(c => c.Key + " " + c.Value))}]";
     }
 
     public class Renderer : Component
