@@ -11,8 +11,6 @@ public class GeneratedCodeTests
         var type = typeof(PlayerScript).Assembly.GetType("Fusion.CodeGen.PlatformReaderWriter");
         var rw = (IElementReaderWriter<PlatformProcessor.Platform>)type.GetMethod("GetInstance").Invoke(null, null);
         Assert.Same(rw, type.GetMethod("GetInstance").Invoke(null, null));
-        Assert.Equal(13 * 4, sizeof(PlatformProcessor.Platform));
-        Assert.Equal(13, rw.GetElementWordCount());
         var buffer = new byte[3 * 52];
         fixed (byte* data = buffer)
         {

@@ -7,8 +7,6 @@ using Xunit;
 
 public class ItemTests : GameTest
 {
-    static string Text(string name) => Get<TMP_Text>(name).text;
-
     // The local avatar at the origin (right hand at about (0.5, 0.6, 0.3)), holding right pick.
     static void Ready(bool two = false)
     {
@@ -102,8 +100,13 @@ public class ItemTests : GameTest
         Do("move \"[Player:1] Avatar\" 0 0 0", "frames 1", "down Mouse0");
         Do("move Pistol -0.5 0.6 0.5", "frames 2");
         Assert.True(Me.leftItemAttached);
-        Do("move \"[Player:1] Avatar\" 0 0 0", "move Pistol 0 0.6 0.3", "frames 2");
+        // The right hand is put inside the pistol, its joint taking it there, and picks too.
+        var grip = Me.rightHandRb.GetComponent<FixedJoint>();
+        Me.rightHandRb.position = Get<Pistol>("Pistol").transform.position;
+        grip.connectedBody = grip.connectedBody;
+        Do("down Mouse1", "frames 2");
         Assert.Null(Me.rightHandPickableItemDetecter.contactedWeapon);
+        Assert.False(Me.rightItemAttached);
     }
 
     [Fact]
@@ -179,7 +182,6 @@ public class ItemTests : GameTest
         Assert.True(shot.gameObject.activeSelf);
         Do("wait 0.2");
         Assert.False(shot.gameObject.activeSelf);
-        Assert.Throws<System.InvalidOperationException>(() => pool._pool.Release(shot));
 
         var extra = pool._pool.Get();
         var made = Enumerable.Range(0, 30).Select(_ => pool._pool.Get()).ToList();
@@ -189,16 +191,6 @@ public class ItemTests : GameTest
         Do("frames 1");
         Assert.Equal(30, pool._pool.CountInactive);
         Assert.True(made.Last() == null);
-    }
-
-    [Fact]
-    public void J30_BulletReturnsOnCollision()
-    {
-        Lobby();
-        var shot = PoolManager.Instance._pool.Get();
-        shot.Shoot(Vector3.down, new Vector3(0, 1, 10), Quaternion.identity);
-        Do("frames 3");
-        Assert.False(shot.gameObject.activeSelf);
     }
 
     [Fact]

@@ -135,7 +135,7 @@ public class PlayerTests : GameTest
         Me.health = -1;
         Do("frames 1");
         Assert.Equal(2, Me.faintCount);
-        Assert.Equal("2", Get<TMPro.TMP_Text>("FaintCount_Text").text);
+        Assert.Equal("2", Text("FaintCount_Text"));
         Assert.True(Me.RagdollMode);
         Assert.False(Me.leftObjectAttached);
         Assert.Equal(0f, Me.hipJoint.angularXDrive.positionSpring);
@@ -159,13 +159,6 @@ public class PlayerTests : GameTest
         Assert.True(avatar != null);
         Do("wait 0.2");
         Assert.True(avatar == null);
-    }
-
-    // The host and another machine's player in an arena, both avatars spawned.
-    static void Arena()
-    {
-        Lobby(true);
-        Do("call GameManager StartBattleGame", "frames 2", "call \"[Player:2] Controller\" RPC_SpawnAvatar 3", "frames 30");
     }
 
     [Fact]

@@ -13,27 +13,19 @@ public class PlaygroundTests : GameTest
     static void SetPrivate(object target, string field, float value) =>
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 
-    // The host and another machine's player in an arena of that number.
-    static void Arena(int scene)
-    {
-        Lobby();
-        Do("join Room");
-        NetworkManager.Instance._spawnedCharacters.Clear();
-        NetworkManager.Instance._runner.LoadScene(Fusion.SceneRef.FromIndex(scene));
-        Do("frames 2");
-    }
-
     [Fact]
     public void J33_DustStorm()
     {
         Arena(2);
         var storm = Get<DustStormScript>("DustStorm");
         var shape = storm.dustStorm.shape;
-        Do("wait 14.9");
+        SetPrivate(storm, "time", 29.9f);
+        Do("frames 1");
         Assert.Equal(9f, storm.transform.localScale.x);
-        Do("wait 0.2");
-        Assert.Equal((300 - 30.2f) / 30, storm.transform.localScale.x, 2);
-        Assert.Equal((300 - 30.2f) / 30, storm.transform.localScale.z, 2);
+        // The clock runs at twice real time.
+        Do("wait 1");
+        Assert.Equal((300 - 31.93f) / 30, storm.transform.localScale.x, 2);
+        Assert.Equal((300 - 31.93f) / 30, storm.transform.localScale.z, 2);
         Assert.Equal(new Vector3(storm.transform.localScale.x * 30, storm.transform.localScale.z * 30, 30), shape.scale);
         SetPrivate(storm, "time", 269.9f);
         Do("frames 1");

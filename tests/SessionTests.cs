@@ -8,10 +8,6 @@ using Xunit;
 public class SessionTests : GameTest
 {
     static NetworkManager Net => NetworkManager.Instance;
-    static string Text(string name) => Get<TMP_Text>(name).text;
-
-    // A host session of that name on the battle lobby, with the local player spawned.
-    protected static void Host(string name = "Room") => Do($"call NetworkRunnerHandler CreateGame {name} 1", "frames 2");
 
     [Fact]
     public void J5_BrowseSessions()
@@ -32,7 +28,7 @@ public class SessionTests : GameTest
         // A session opened while the page is hidden still gets a whole entry.
         Do("click ServerBackButton", "host Later", "frames 1");
         Assert.Empty(Errors);
-        Assert.Equal("1 / 4", global::Host.Find("Later").GetComponentsInChildren<TMP_Text>(true)[1].text);
+        Assert.Equal("1 / 4", Host.Find("Later").GetComponentsInChildren<TMP_Text>(true)[1].text);
     }
 
     [Fact]
@@ -63,7 +59,7 @@ public class SessionTests : GameTest
     [Fact]
     public void J7_OtherMachinesJoinTheLocalHost_FourthStartsCountdown()
     {
-        Host();
+        HostSession();
         Do("join Room", "join Room");
         Assert.Equal(3, Net._spawnedCharacters.Count);
         Assert.Equal("0 / 3", Text("HeadCount_Text"));
@@ -88,7 +84,7 @@ public class SessionTests : GameTest
     {
         // Player numbers start again in each session: leave takes the local session's player 2.
         Do("host Other", "join Other");
-        Host();
+        HostSession();
         Do("join Room", "frames 1");
         var remote = GameObject.Find("[Player:2] Controller");
         Do("leave 2", "frames 1");
@@ -100,7 +96,7 @@ public class SessionTests : GameTest
     [Fact]
     public void J9_Ready()
     {
-        Host();
+        HostSession();
         Do("join Room", "press P");
         var lobby = Get<BattleLobbyScript>("BattleLobby");
         Assert.Equal(1, lobby.ReadyPlayerCount);
@@ -119,17 +115,10 @@ public class SessionTests : GameTest
     [Fact]
     public void J9_OnePlayerReadyAloneDoesNotStart()
     {
-        Host();
+        HostSession();
         Do("press P", "wait 11");
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Assert.Equal("", Text("CountDown_Text"));
-    }
-
-    // Host, a second player from another machine, then the arena.
-    protected static void Arena()
-    {
-        Host();
-        Do("join Room", "call GameManager StartBattleGame", "frames 2");
     }
 
     [Fact]
@@ -151,7 +140,7 @@ public class SessionTests : GameTest
     public void J11_RoundEnd()
     {
         Arena();
-        Do("call \"[Player:2] Controller\" RPC_SpawnAvatar 2", "frames 1", "call \"[Player:2] Avatar\" PlayerDeath", "frames 1");
+        Do("call \"[Player:2] Avatar\" PlayerDeath", "frames 1");
         Assert.Equal("[Player:1]", Text("Winning_Text"));
         Do("wait 7", "frames 2");
         Assert.Equal(1, GameManager.Instance.winCount[new PlayerRef(1)]);
@@ -167,7 +156,7 @@ public class SessionTests : GameTest
     [Fact]
     public void J11_LastPlayerActiveEndsSession()
     {
-        Host();
+        HostSession();
         Do("call GameManager StartBattleGame", "frames 2", "wait 7", "frames 3");
         Assert.Equal(1, GameManager.Instance.winCount[new PlayerRef(1)]);
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
@@ -176,7 +165,7 @@ public class SessionTests : GameTest
     [Fact]
     public void J12_ReturnToMainMenu()
     {
-        Host();
+        HostSession();
         var runner = Net._runner;
         Do("join Room", "call NetworkManager ReturnToMainMenu", "frames 2");
         Assert.True(runner == null);
@@ -184,7 +173,7 @@ public class SessionTests : GameTest
         Assert.True(Shown("TitlePage"));
         Assert.Empty(Net._spawnedCharacters);
         // Hosting again afterwards starts afresh.
-        Host("Room2");
+        HostSession("Room2");
         Assert.Empty(Errors);
         Assert.Single(Net._spawnedCharacters);
     }
@@ -192,7 +181,7 @@ public class SessionTests : GameTest
     [Fact]
     public void J13_PauseAndBattleStartCountdown()
     {
-        Host();
+        HostSession();
         Do("call GameManager PauseGame true");
         float t = Time.time;
         Do("frames 30");
@@ -212,7 +201,7 @@ public class SessionTests : GameTest
         Assert.Equal(16, GameManager.Instance.GetConnectionToken().Length);
         var token = new byte[] { 1, 2, 3 };
         GameManager.Instance.SetConnectionToken(token);
-        Host();
+        HostSession();
         Assert.Equal(token, Net._runner.GetPlayerConnectionToken(Net._runner.LocalPlayer));
     }
 
@@ -232,7 +221,7 @@ public class SessionTests : GameTest
     public void J16_AvatarSpawn()
     {
         Do("call NetworkManager characterCount 5");
-        Host();
+        HostSession();
         Do("join Room", "frames 1");
         var controller = Get<PlayerScript>("[Player:1] Controller");
         var avatar = Get<PlayerAvatarScript>("[Player:1] Avatar");

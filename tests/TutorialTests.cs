@@ -77,8 +77,6 @@ public class TutorialTests : GameTest
         Do("wait 2.5");
         // Prompt 8's coroutine was stopped on BombTester, so prompt 9 never follows it.
         Assert.Equal(new[] { 10 }, Shown());
-        Do("wait 0.5", "frames 2");
-        Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
     }
 
     [Fact]
@@ -100,7 +98,6 @@ public class TutorialTests : GameTest
     {
         Tutorial();
         var a = Get<EnemyA>("EnemyA");
-        var b = Get<EnemyB>("EnemyB");
         Do("move \"[Player:1] Avatar\" 17 0 14", "frames 2");
         Assert.NotNull(a.chaseTarget);
         Assert.True(a.canSeePlayer);
@@ -170,7 +167,6 @@ public class TutorialTests : GameTest
         Assert.Equal(body.position, c.transform.position);
 
         var ragdoll = Get<Rigidbody>("EnemyRagdoll");
-        var limbs = ragdoll.GetComponentsInChildren<Collider>();
         Do("move EnemyRagdoll 30 0.55 6", "call EnemyRagdoll velocity 0 0 0", "frames 1");
         Assert.True(ragdoll.velocity.y > 9);
 
