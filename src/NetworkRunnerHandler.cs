@@ -1,4 +1,3 @@
-using System.Threading.Tasks;
 using Fusion;
 using UnityEngine;
 
@@ -34,17 +33,17 @@ public class NetworkRunnerHandler : MonoBehaviour
     public void CreateGame(string sessionName, int sceneIndex)
     {
         Debug.Log("Create session : " + sessionName + " Scene : " + sceneIndex);
-        _ = StartGame(GameMode.Host, sessionName, SceneRef.FromIndex(sceneIndex));
+        StartGame(GameMode.Host, sessionName, SceneRef.FromIndex(sceneIndex));
     }
 
     public void JoinGame(SessionInfo sessionInfo)
     {
         Debug.Log("Join session : " + sessionInfo.Name);
         // A client plays the scene of the session it joins, so no scene is given here.
-        _ = StartGame(GameMode.Client, sessionInfo.Name, default);
+        StartGame(GameMode.Client, sessionInfo.Name, default);
     }
 
-    private async Task StartGame(GameMode gameMode, string sessionName, SceneRef scene)
+    private async void StartGame(GameMode gameMode, string sessionName, SceneRef scene)
     {
         SetNetworkRunner();
         var result = await networkRunner.StartGame(new StartGameArgs

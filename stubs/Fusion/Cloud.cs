@@ -98,11 +98,7 @@ namespace Fusion
         // Another machine opens a session on the battle lobby scene, for up to four players.
         public static void HostRemote(string name)
         {
-            if (sessions.Any(s => s.Name == name)) { Debug.LogError($"Session {name} is already open"); return; }
-            var session = new Session { Name = name, Scene = 1, MaxPlayers = 4 };
-            session.Add(System.Guid.NewGuid().ToByteArray());
-            sessions.Add(session);
-            Changed();
+            if (Open(name, 1, 4, null, System.Guid.NewGuid().ToByteArray(), out _) == null) Debug.LogError($"Session {name} is already open");
         }
 
         // A player of another machine joins a session; a local runner in it hears OnPlayerJoined.

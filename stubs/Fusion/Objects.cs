@@ -112,18 +112,14 @@ namespace Fusion
     public class NetworkInput
     {
         internal object data;
-        public bool Set<T>(T input) where T : struct, INetworkInput
-        {
-            data = input;
-            return true;
-        }
+        public void Set<T>(T input) where T : struct, INetworkInput => data = input;
     }
 
     public struct RpcInfo { }
 
-    public enum RpcSources { StateAuthority = 1, InputAuthority = 2, Proxies = 4, All = 7 }
-    public enum RpcTargets { StateAuthority = 1, InputAuthority = 2, Proxies = 4, All = 7 }
-    public enum RpcHostMode { SourceIsServer, SourceIsHostPlayer }
+    public enum RpcSources { StateAuthority = 1, InputAuthority = 2, All = 7 }
+    public enum RpcTargets { StateAuthority = 1, InputAuthority = 2, All = 7 }
+    public enum RpcHostMode { SourceIsHostPlayer }
 
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class RpcAttribute : Attribute
@@ -149,8 +145,6 @@ namespace Fusion
     {
         T Read(byte* data, int index);
         void Write(byte* data, int index, T val);
-        int GetElementWordCount();
-        int GetElementHashCode(T val);
     }
 
     public static class Collider2D { }

@@ -20,7 +20,6 @@ namespace Fusion
         public GameMode GameMode;
         public string SessionName;
         public SceneRef Scene;
-        public int? PlayerCount;
         public byte[] ConnectionToken;
     }
 
@@ -96,7 +95,7 @@ namespace Fusion
         {
             ShutdownReason reason;
             session = args.GameMode == GameMode.Host
-                ? PhotonCloud.Open(args.SessionName, args.Scene.AsIndex, args.PlayerCount ?? 4, this, args.ConnectionToken, out reason)
+                ? PhotonCloud.Open(args.SessionName, args.Scene.AsIndex, 4, this, args.ConnectionToken, out reason)
                 : PhotonCloud.Join(args.SessionName, this, args.ConnectionToken, out reason);
             if (session == null) return Task.FromResult(new StartGameResult { Ok = false, ShutdownReason = reason });
             DontDestroyOnLoad(gameObject);

@@ -24,7 +24,7 @@ namespace UnityEngine
 
     public class Animation : Behaviour
     {
-        public bool Play() => true;
+        public void Play() { }
     }
 
     public class Material : Object
@@ -139,9 +139,8 @@ namespace UnityEngine.UI
     public class Slider : Behaviour
     {
         float current;
-        public float minValue = 0f;
-        public float maxValue = 1f;
-        public float value { get => current; set => current = Mathf.Clamp(value, minValue, maxValue); }
+        // Clamped to the slider's range, 0 to 1.
+        public float value { get => current; set => current = Mathf.Clamp01(value); }
     }
 
     public class Button : Behaviour
@@ -211,11 +210,10 @@ namespace UnityEngine.AI
         public Vector3 destination { get; set; }
         bool hasPath;
 
-        public bool SetDestination(Vector3 target)
+        public void SetDestination(Vector3 target)
         {
             destination = target;
             hasPath = true;
-            return true;
         }
 
         public Vector3 nextPosition { get => transform.position; set => transform.position = value; }

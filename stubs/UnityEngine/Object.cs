@@ -38,28 +38,11 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.dontDestroy = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
+        public static GameObject Instantiate(GameObject original, Transform parent) =>
+            Cloner.Clone(original, original.transform.position, original.transform.rotation, parent);
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            GameObject source = original as GameObject ?? (original as Component).gameObject;
-            Transform t = source.transform;
-            GameObject copy = Cloner.Clone(source, t.position, t.rotation, parent);
-            return Pick(original, source, copy);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            GameObject source = original as GameObject ?? (original as Component).gameObject;
-            return Pick(original, source, Cloner.Clone(source, position, rotation, null));
-        }
-
-        static T Pick<T>(T original, GameObject source, GameObject copy) where T : Object
-        {
-            if (original is GameObject) return copy as T;
-            int i = source.components.IndexOf(original as Component);
-            return copy.components[i] as T;
-        }
+        public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) =>
+            Cloner.Clone(original, position, rotation, null);
 
         public static T FindObjectOfType<T>(bool includeInactive = false) where T : Object =>
             FindObjectsOfType<T>(includeInactive).FirstOrDefault();
@@ -79,8 +62,6 @@ namespace UnityEngine
 
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -137,7 +118,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
         public T GetComponentInChildren<T>(bool includeInactive = false) => transform.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => transform.GetComponentInParent<T>();
 
         // Active objects only, as in Unity.
         public static GameObject Find(string name) =>
@@ -153,7 +133,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get => owner; internal set => owner = value; }
         public Transform transform => owner.transform;
-        public string tag { get => owner.tag; set => owner.tag = value; }
         public override string name { get => owner.name; set => owner.name = value; }
 
         public bool CompareTag(string tag) => owner.tag == tag;
@@ -177,7 +156,7 @@ namespace UnityEngine
         }
     }
 
-    public enum Space { World, Self }
+    public enum Space { Self }
 
     public class Transform : Component, IEnumerable
     {
@@ -187,7 +166,7 @@ namespace UnityEngine
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
 
-        public Transform parent { get => parentTransform; set => SetParent(value, true); }
+        public Transform parent => parentTransform;
         public Transform root => parentTransform == null ? this : parentTransform.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
@@ -220,7 +199,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
 
@@ -233,11 +211,7 @@ namespace UnityEngine
 
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-        {
-            if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
+        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) => localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
 
         public void LookAt(Transform target) => LookAt(target.position);
         public void LookAt(Vector3 point) => rotation = Quaternion.LookRotation(point - position, Vector3.up);
@@ -317,9 +291,8 @@ namespace UnityEngine
         internal static GameObject Clone(GameObject source, Vector3 position, Quaternion rotation, Transform parent)
         {
             var map = new Dictionary<Object, Object>();
-            Engine.deferDepth++;
-            GameObject copy;
-            try
+            GameObject copy = null;
+            Engine.Deferred(() =>
             {
                 copy = CopyTree(source, null, map);
                 copy.name = source.name + "(Clone)";
@@ -328,9 +301,7 @@ namespace UnityEngine
                 if (parent != null) copy.transform.SetParent(parent, false);
                 copy.transform.position = position;
                 copy.transform.rotation = rotation;
-            }
-            finally { Engine.deferDepth--; }
-            Engine.FlushAwake();
+            });
             return copy;
         }
 

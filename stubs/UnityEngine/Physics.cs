@@ -54,7 +54,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool isTrigger;
-        public bool enabled = true;
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 
         internal virtual bool IsSphere => false;
@@ -65,9 +64,7 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
-        internal override Vector3 WorldCenter => transform.TransformPoint(center);
         internal override Vector3 HalfExtents
         {
             get { Vector3 s = Vector3.Scale(size, transform.lossyScale) * 0.5f; return new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)); }
@@ -76,10 +73,8 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        public Vector3 center;
         public float radius = 0.5f;
         internal override bool IsSphere => true;
-        internal override Vector3 WorldCenter => transform.TransformPoint(center);
         internal override Vector3 HalfExtents
         {
             get
@@ -97,15 +92,11 @@ namespace UnityEngine
         public Vector3 moveDirection { get; internal set; }
     }
 
-    // A box of radius and height that moves where it is told, stops at solid colliders without a
-    // moving body, and reports what it touched with OnControllerColliderHit.
+    // A box of Unity's default radius 0.5 and height 2 that moves where it is told, stops at solid colliders
+    // without a moving body, and reports what it touched with OnControllerColliderHit.
     public class CharacterController : Collider
     {
-        public float radius = 0.5f;
-        public float height = 2f;
-        public Vector3 center;
-        internal override Vector3 WorldCenter => transform.TransformPoint(center);
-        internal override Vector3 HalfExtents => new Vector3(radius, height / 2f, radius);
+        internal override Vector3 HalfExtents => new Vector3(0.5f, 1f, 0.5f);
 
         public void Move(Vector3 motion)
         {
@@ -173,7 +164,6 @@ namespace UnityEngine
     public struct ContactPoint
     {
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
     }
 
     // What the other side of a contact was.
@@ -183,19 +173,15 @@ namespace UnityEngine
         internal Collision(Collider other, ContactPoint contact) { collider = other; this.contact = contact; }
         public Collider collider { get; }
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
         public ContactPoint GetContact(int index) => contact;
     }
 
     public struct RaycastHit
     {
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
         public Collider collider { get; internal set; }
         public Rigidbody rigidbody => collider.attachedRigidbody;
-        public Transform transform => collider.transform;
     }
 
     public static class Physics
@@ -219,7 +205,7 @@ namespace UnityEngine
         internal static List<Collider> Colliders() => Colliders(Engine.Live().Where(g => g.activeInHierarchy).ToList());
 
         static List<Collider> Colliders(List<GameObject> active) =>
-            active.SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToList();
+            active.SelectMany(g => g.components.OfType<Collider>()).ToList();
 
         static bool Moving(Rigidbody b) => b != null && !b.isKinematic;
 
@@ -373,18 +359,17 @@ namespace UnityEngine
             foreach (var c in Colliders())
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-                if (!Enter(c, origin, direction, out float t, out Vector3 normal) || t > best) continue;
+                if (!Enter(c, origin, direction, out float t) || t > best) continue;
                 best = t;
                 found = true;
-                hitInfo = new RaycastHit { collider = c, distance = t, point = origin + direction * t, normal = normal };
+                hitInfo = new RaycastHit { collider = c, distance = t, point = origin + direction * t };
             }
             return found;
         }
 
-        static bool Enter(Collider c, Vector3 o, Vector3 d, out float t, out Vector3 normal)
+        static bool Enter(Collider c, Vector3 o, Vector3 d, out float t)
         {
             t = 0;
-            normal = Vector3.zero;
             Vector3 center = c.WorldCenter, h = c.HalfExtents;
             if (c.IsSphere)
             {
@@ -394,7 +379,6 @@ namespace UnityEngine
                 float disc = b * b - cc;
                 if (b > 0 || disc < 0) return false;
                 t = -b - MathF.Sqrt(disc);
-                normal = (o + d * t - center).normalized;
                 return true;
             }
             float tMin = 0, tMax = float.MaxValue;
@@ -415,9 +399,6 @@ namespace UnityEngine
             }
             if (axis < 0) return false;
             t = tMin;
-            Vector3 n = Vector3.zero;
-            n[axis] = d[axis] > 0 ? -1 : 1;
-            normal = n;
             return true;
         }
 
