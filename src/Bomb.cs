@@ -103,17 +103,15 @@ public class Bomb : NetworkBehaviour, IParty
 
             Debug.Log("explosion successful");
 
-            // Clears the holder's grip so the hand does not keep a reference to a despawning
-            // object.
+            // Clears the holder's grip the way a release does, so the hand does not keep a
+            // reference to a despawning object and its punch button comes back.
             if (isRightHand)
             {
-                playerAvatarScript.rightHandPickableItemDetecter.pickedItem = null;
-                playerAvatarScript.rightObjectAttached = false;
+                playerAvatarScript.rightHandPickableItemDetecter.RPC_DetachObject();
             }
             else
             {
-                playerAvatarScript.leftHandPickableItemDetecter.pickedItem = null;
-                playerAvatarScript.leftObjectAttached = false;
+                playerAvatarScript.leftHandPickableItemDetecter.RPC_DetachObject();
             }
 
             Collider[] colliders = Physics.OverlapSphere(transform.position, explosionRadius);
@@ -130,8 +128,9 @@ public class Bomb : NetworkBehaviour, IParty
 
                     Vector3 explosionForce = hit.transform.position - gameObject.transform.position;
                     // Linear falloff: at 3 units out of 9, power is 0.667, giving 200 damage and a
-                    // 1333 knockback. Hits near the edge give values near zero.
-                    float explosionPower = (explosionRadius - explosionForce.magnitude) / explosionRadius;
+                    // 1333 knockback. Hits near the edge give values near zero, and a collider whose
+                    // origin lies past the edge gets none.
+                    float explosionPower = Mathf.Clamp01((explosionRadius - explosionForce.magnitude) / explosionRadius);
                     playerAvatarScriptComponent.Damage(explosionPower * maxExplosionDamage);
                     playerAvatarScriptComponent.Knockback(explosionPower * maxExplosionKnockBack, explosionForce);
 

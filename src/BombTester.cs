@@ -34,7 +34,7 @@ public class BombTester : NetworkBehaviour
             if (!canvas9Activated && itemPickUpTester.canvas7Coroutine != null)
             {
                 
-                StopCoroutine(itemPickUpTester.canvas7Coroutine);
+                itemPickUpTester.StopCoroutine(itemPickUpTester.canvas7Coroutine);
                 itemPickUpTester.canvas7Coroutine = null;
                 itemPickUpTester.canvas7.gameObject.SetActive(false);
                 itemPickUpTester.canvas7Activated = false;

@@ -94,8 +94,10 @@ public class CopyMotion : NetworkBehaviour
 
         // Convert the Quaternion to torque (angular force)
         deltaRotation.ToAngleAxis(out float angle, out Vector3 axis);
+        // Angles past 180 degrees are taken the short way round, as a negative angle.
+        if (angle > 180f) angle -= 360f;
 
-        if (angle > 0.1f) // Small threshold to avoid unnecessary adjustments
+        if (Mathf.Abs(angle) > 0.1f) // Small threshold to avoid unnecessary adjustments
         {
             // Angle is in degrees, converted to radians and divided by damping; a smaller damping
             // gives a larger torque. For example, 10 degrees with damping 0.1 gives about 1.75.

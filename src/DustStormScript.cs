@@ -20,7 +20,7 @@ public class DustStormScript : NetworkBehaviour
         {
             // The shrink clock runs at twice real time, so the 30 to 270 window lasts 120 real
             // seconds.
-            time += Runner.DeltaTime* 2;
+            time += Time.deltaTime* 2;
             Debug.Log("DustStormScript : "+time);
             if(time >= 30 && time < 270)
             {

@@ -41,7 +41,7 @@ public class HoldTester : NetworkBehaviour
             if (jumpTester.canvas3Coroutine != null)
             {
                 // JumpTester의 Canvas3 실행 중단
-                StopCoroutine(jumpTester.canvas3Coroutine);
+                jumpTester.StopCoroutine(jumpTester.canvas3Coroutine);
                 jumpTester.canvas3Coroutine = null;
                 jumpTester.canvas3.gameObject.SetActive(false); // Canvas3 비활성화
 

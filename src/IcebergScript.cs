@@ -29,7 +29,7 @@ public class IcebergScript : NetworkBehaviour
     {
         if (HasStateAuthority)
         {
-            timer += Runner.DeltaTime;
+            timer += Time.deltaTime;
 
             Debug.Log("IcebergScript : " + timer);
             // Each layer starts falling at its own time: 30, 60 and 90 seconds. A non-null handle

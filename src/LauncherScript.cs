@@ -7,7 +7,7 @@ public class LauncherScript : MonoBehaviour
     public float initialHeight;
 
     /// <summary>
-    /// Impulse applied on every physics step once launched; it never stops here.
+    /// Impulse applied on every physics step once launched, while the launcher is active.
     /// </summary>
     private float launchForce = 200f;
 
@@ -51,7 +51,7 @@ public class LauncherScript : MonoBehaviour
     void FixedUpdate()
     {
         // 날아가는 오브젝트 유지
-        if (isLaunched)
+        if (isLaunched && isActivated)
         {
             rb.AddForce(Vector3.up * launchForce, ForceMode.Impulse);
         }
@@ -65,7 +65,7 @@ public class LauncherScript : MonoBehaviour
             // deactivates. The 0.01 margins stop it from jittering at either end.
             if (isLifting && maxHeight - transform.position.y > 0.01)
             {
-                transform.position += Vector3.up * liftSpeed * Time.deltaTime;
+                transform.position = Vector3.MoveTowards(transform.position, new Vector3(transform.position.x, maxHeight, transform.position.z), liftSpeed * Time.deltaTime);
             }
             else if (isLifting && maxHeight - transform.position.y < 0.01)
             {
@@ -73,7 +73,7 @@ public class LauncherScript : MonoBehaviour
             }
             else if (!isLifting && transform.position.y - initialHeight > 0.01)
             {
-                transform.position += Vector3.down * liftSpeed * Time.deltaTime;
+                transform.position = Vector3.MoveTowards(transform.position, new Vector3(transform.position.x, initialHeight, transform.position.z), liftSpeed * Time.deltaTime);
             }
             else if (!isLifting && transform.position.y - initialHeight < 0.01)
             {

@@ -68,7 +68,7 @@ public class PickableItemDetecter : NetworkBehaviour
 
     private void OnCollisionExit(Collision collision)
     {
-        if (contactedObject != null)        {
+        if (contactedObject != null && collision.gameObject == contactedObject)        {
             if (isRightHand)
             {
                 playerAvatarScript.isContactingRightObject = false;
@@ -119,7 +119,7 @@ public class PickableItemDetecter : NetworkBehaviour
     }
     private void OnTriggerExit(Collider other)
     {
-        if (contactedWeapon != null)
+        if (contactedWeapon != null && other.gameObject == contactedWeapon)
         {
             if (isRightHand)
             {
@@ -195,8 +195,9 @@ public class PickableItemDetecter : NetworkBehaviour
             Destroy(_fixedJoint);
             Debug.Log("Destroy fixedJoint");
         }
-        // The contact flag is left as it is, so OnCollisionExit can still clear contactedObject
-        // later.
+        // The contact flag is left as it is. The contact may have ended while the object was held,
+        // so contactedObject is cleared here as no exit will clear it.
+        contactedObject = null;
         pickedItem = null;
         if (isRightHand)
         {

@@ -513,8 +513,8 @@ public class PlayerAvatarScript : NetworkBehaviour
                 if(data.isRightPicking && isContactingRightItem)        // 오른손이 무기와 접촉했으면
                 {
                     rightHandPickableItemDetecter.RPC_AttachItem(rightHandPickableItemDetecter.contactedWeapon.GetComponent<NetworkObject>());
+                    RightHandEmpty = false;
                 }
-                RightHandEmpty = false;
             }
 
             if (LeftHandEmpty && Runner.IsServer)           // 왼손이 비었고 서버라면
@@ -522,8 +522,8 @@ public class PlayerAvatarScript : NetworkBehaviour
                 if (data.isLeftPicking && isContactingLeftItem)     // 왼손이 물체에 접촉했으면
                 {
                     leftHandPickableItemDetecter.RPC_AttachItem(leftHandPickableItemDetecter.contactedWeapon.GetComponent<NetworkObject>());
+                    LeftHandEmpty = false;
                 }
-                LeftHandEmpty = false;
             }
             #endregion
 
@@ -534,7 +534,7 @@ public class PlayerAvatarScript : NetworkBehaviour
                 {
                     rightHandPickableItemDetecter.RPC_DetachItem();    // 손에서 해제
                 }
-                RightHandEmpty = true;      // 들고 있는 아이템을 null로 초기화
+                RightHandEmpty = !rightItemAttached && !rightObjectAttached;      // 들고 있는 아이템을 null로 초기화
             }
 
             if (!LeftHandEmpty)         // 왼손에 물체가 부착되었으면
@@ -543,7 +543,7 @@ public class PlayerAvatarScript : NetworkBehaviour
                 {
                     leftHandPickableItemDetecter.RPC_DetachItem();     // 해제
                 }
-                LeftHandEmpty = true;       // 들고 있는 아이템을 null로 초기화
+                LeftHandEmpty = !leftItemAttached && !leftObjectAttached;       // 들고 있는 아이템을 null로 초기화
             }
             #endregion
 
@@ -684,7 +684,7 @@ public class PlayerAvatarScript : NetworkBehaviour
         if(!isInSafeZone)
         {
             // Outside the safe zone health drops at 3 per second, about 67 s from 200 to zero.
-            Damage(3f * Runner.DeltaTime);      // 안전 지대가 아니면 체력 감소
+            Damage(3f * Time.deltaTime);      // 안전 지대가 아니면 체력 감소
         }
     }
 
@@ -901,7 +901,9 @@ public class PlayerAvatarScript : NetworkBehaviour
         {
             leftHandPickableItemDetecter.RPC_DetachItem();
         }
-        // maximumForce is copied from the current drive so only spring and damper change.
+        // maximumForce is copied from the current drive so only spring and damper change. Peers
+        // other than the server destroyed their joints in Spawned, so they have no drive to change.
+        if (hipJoint == null) return;
         hipJoint.angularXDrive = new JointDrive   // 힙 조인트를 분리하는 코드
         {
             positionSpring = 0,
@@ -924,18 +926,21 @@ public class PlayerAvatarScript : NetworkBehaviour
         RPC_StunEffect(false);
         RagdollMode = false;
         health = 200f;                  // 체력 초기화
-        hipJoint.angularXDrive = new JointDrive  // 힙 조인트 재연결하는 코드
+        if (hipJoint != null)           // only the server kept its joints (Spawned)
         {
-            positionSpring = 750,          // 값들은 초기화면과 동일하게 설정해 둠
-            positionDamper = 0,
-            maximumForce = hipJoint.angularXDrive.maximumForce
-        };
-        hipJoint.angularYZDrive = new JointDrive
-        {
-            positionSpring = 750,
-            positionDamper = 0,
-            maximumForce = hipJoint.angularYZDrive.maximumForce
-        };
+            hipJoint.angularXDrive = new JointDrive  // 힙 조인트 재연결하는 코드
+            {
+                positionSpring = 750,          // 값들은 초기화면과 동일하게 설정해 둠
+                positionDamper = 0,
+                maximumForce = hipJoint.angularXDrive.maximumForce
+            };
+            hipJoint.angularYZDrive = new JointDrive
+            {
+                positionSpring = 750,
+                positionDamper = 0,
+                maximumForce = hipJoint.angularYZDrive.maximumForce
+            };
+        }
 
         playerScript.RPC_HealthUIUpdate();
     }

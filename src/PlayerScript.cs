@@ -81,7 +81,9 @@ public class PlayerScript : NetworkBehaviour
             RPC_SetAvatar(playerAvatar, Object.InputAuthority);
         }
 
-        if (HasInputAuthority)
+        // _playerAvatarScript is only assigned once an avatar RPC has arrived, so until then
+        // nothing is sent to the avatar.
+        if (HasInputAuthority && _playerAvatarScript != null)
         {
             Vector3 tempAimPoint;
             if (GetAimPoint(out tempAimPoint))
@@ -95,8 +97,6 @@ public class PlayerScript : NetworkBehaviour
                 RPC_AimPointUpdate(new Vector3(0f, 0f, 0f), false);
             }
 
-            // _playerAvatarScript is only assigned once an avatar RPC has arrived. Until then this
-            // line and the input forwarding below would dereference null.
             SetCameraTarget(_playerAvatarScript.ragdollPlayer.transform.parent.transform);
 
             
@@ -114,7 +114,7 @@ public class PlayerScript : NetworkBehaviour
             RPC_CameraRotation(cameraRotation);
         }
 
-        if (GetInput(out NetworkInputData data))
+        if (GetInput(out NetworkInputData data) && _playerAvatarScript != null)
         {
             _playerAvatarScript.InputDataUpdate(data);
         }
@@ -148,13 +148,15 @@ public class PlayerScript : NetworkBehaviour
     public void RPC_CameraRotation(Quaternion rotation)
     {
         cameraRotation = rotation;
-        _playerAvatarScript.CameraRotationUpdate(cameraRotation);
+        if (_playerAvatarScript != null)    // the avatar link may not have arrived on this peer yet
+            _playerAvatarScript.CameraRotationUpdate(cameraRotation);
     }
 
     [Rpc(RpcSources.InputAuthority, RpcTargets.All, HostMode = RpcHostMode.SourceIsHostPlayer)]
     public void RPC_AimPointUpdate(Vector3 aimPoint, bool isAiming)
     {
-        _playerAvatarScript.AimPointUpdate(aimPoint, isAiming);
+        if (_playerAvatarScript != null)
+            _playerAvatarScript.AimPointUpdate(aimPoint, isAiming);
     }
 
 

@@ -13,9 +13,9 @@ public class TrampolineBehaviour : MonoBehaviour
 
     private void OnCollisionEnter(Collision collision)
     {
-        // The player tag sits on the parent of the colliding body part, so the collider must have
-        // a parent.
-        if (collision.gameObject.transform.parent.CompareTag("Player"))
+        // The player tag sits on the parent of the colliding body part; a collider without a parent
+        // is not a player part.
+        if (collision.gameObject.transform.parent != null && collision.gameObject.transform.parent.CompareTag("Player"))
         {
             playerBodyToBeShooted = collision.gameObject;
             // Every rigidbody of the player gets the impulse, so a ragdoll rises as one body.

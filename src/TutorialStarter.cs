@@ -10,6 +10,7 @@ using UnityEngine;
 public class TutorialStarter : NetworkBehaviour
 {
     public Canvas canvas0;
+    Coroutine canvas0Coroutine;
 
 
     public override void Spawned()
@@ -22,9 +23,9 @@ public class TutorialStarter : NetworkBehaviour
     {
         if (collision.gameObject.CompareTag("Player"))
         {
-            // There is no guard, so repeated contacts start overlapping coroutines, and an earlier
-            // one can hide the panel early.
-            StartCoroutine(DisplayCanvas0());
+            // A new contact restarts the 4 s, so an earlier coroutine cannot hide the panel early.
+            if (canvas0Coroutine != null) StopCoroutine(canvas0Coroutine);
+            canvas0Coroutine = StartCoroutine(DisplayCanvas0());
 
         }
     }

@@ -33,6 +33,19 @@ public class ItemTests : GameTest
         Assert.True(NetworkManager.Instance.data.rightPunch);
     }
 
+    // Another collider leaving the hand does not end its contact with the object or weapon it touches.
+    [Fact]
+    public void J25_J27_ContactEndsOnlyWithThatThing()
+    {
+        Lobby();
+        Do("move \"[Player:1] Avatar\" 0 0 0", "frames 1", "move Bomb 0.5 0.6 0.5", "frames 2");
+        Do("move Crate 0.5 0.6 0.1", "frames 2", "move Crate 15 0.5 14", "frames 2", "down Mouse1", "frames 2");
+        Assert.True(Me.rightObjectAttached);
+        Do("up Mouse1", "frames 2", "move Bomb -6 0.2 0", "frames 2", "move Pistol 0.5 0.6 0.5", "frames 2");
+        Do("move ShotGun 0.5 0.6 0.3", "frames 2", "move ShotGun 8 0.6 0", "frames 2", "down Mouse1", "frames 2");
+        Assert.True(Me.rightItemAttached);
+    }
+
     [Fact]
     public void J26_Bomb()
     {
@@ -54,6 +67,9 @@ public class ItemTests : GameTest
         Assert.True(bomb.explodeFeedback.IsPlaying);
         Do("wait 1");
         Assert.True(bomb == null);
+        // The hand's button punches again.
+        Do("down E", "frames 1");
+        Assert.True(NetworkManager.Instance.data.rightPunch);
     }
 
     [Fact]
@@ -80,6 +96,10 @@ public class ItemTests : GameTest
         Assert.Equal(Me.rightHandWeaponAttachPoint.position, pistol.transform.position);
         Assert.True(Get<TMP_Text>("RightHandPistolAmmoText").enabled);
         Assert.Equal("Ammo 30 / 30 Magazine 3", Text("RightHandPistolAmmoText"));
+        // A hand that holds a weapon does not punch.
+        Do("down E", "frames 2", "up E", "frames 1");
+        Assert.False(Me.RightHandEmpty);
+        Assert.DoesNotContain(Log, l => l.StartsWith("right : "));
         Do("up Mouse1", "frames 1", "down Mouse1", "frames 1");
         Assert.Equal(29, pistol.CurrentAmmo);
         Do("up Mouse1", "wait 1");

@@ -28,6 +28,17 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
+    public void J17_ActionsKeepOnlyTheLiveAvatarsHandlers()
+    {
+        Arena();
+        var jump = (UnityEngine.InputSystem.InputActionReference)typeof(InputValueManager)
+            .GetField("jumpAction", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Me.GetComponent<InputValueManager>());
+        var started = (System.Delegate)typeof(UnityEngine.InputSystem.InputAction)
+            .GetField("started", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(jump.action);
+        Assert.Equal(Object.FindObjectsOfType<InputValueManager>().Length, started.GetInvocationList().Length);
+    }
+
+    [Fact]
     public void J18_WalkAndRun()
     {
         Lobby();
@@ -209,5 +220,11 @@ public class PlayerTests : GameTest
         Me.rightHandRb.angularVelocity = Vector3.zero;
         Do("frames 1");
         Assert.NotEqual(Vector3.zero, Me.rightHandRb.angularVelocity);
+        // A target 270 degrees round one way is reached 90 degrees round the other.
+        copy.transform.rotation = Quaternion.identity;
+        copy.target.rotation = Quaternion.Euler(0, 270, 0);
+        Me.rightHandRb.angularVelocity = Vector3.zero;
+        Do("frames 1");
+        Assert.True(Me.rightHandRb.angularVelocity.y < 0);
     }
 }

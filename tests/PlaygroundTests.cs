@@ -94,6 +94,8 @@ public class PlaygroundTests : GameTest
         var launcher = Get<LauncherScript>("Launcher");
         Do("move \"[Player:1] Avatar\" 24.5 0 13.4", "frames 2", "move \"[Player:1] Avatar\" 30 0 30", "frames 2");
         Assert.Equal(0.5f, launcher.transform.position.y);
+        // The script's own speed and height: 250 a second steps past 30 unless each step stops there.
+        Do("call Launcher liftSpeed 250", "call Launcher maxHeight 30");
         // The hand presses the button with the mouse held as the Source lands on the launcher.
         Do("down Mouse0", "frames 1", "move \"[Player:1] Avatar\" 24.5 0 13.4", "move Source 25 1.5 10", "frames 1");
         Assert.True(launcher.transform.position.y > 0.5f);
@@ -102,16 +104,18 @@ public class PlaygroundTests : GameTest
         Do("frames 1");
         Assert.True(Rb("Source").velocity.y > v + 150);
         float top = 0;
-        for (int i = 0; i < 66; i++)
+        for (int i = 0; i < 20; i++)
         {
             Do("frames 1");
             top = Mathf.Max(top, launcher.transform.position.y);
         }
-        Assert.InRange(top, 4.99f, 5.2f);
-        Assert.InRange(launcher.transform.position.y, 0.3f, 0.52f);
-        float y = launcher.transform.position.y;
+        Assert.Equal(30f, top);
+        Assert.Equal(0.5f, launcher.transform.position.y);
+        // Once the launcher is back and inactive, the Source gets no more pushes: only gravity.
+        v = Rb("Source").velocity.y;
         Do("frames 10");
-        Assert.Equal(y, launcher.transform.position.y);
+        Assert.Equal(0.5f, launcher.transform.position.y);
+        Assert.True(Rb("Source").velocity.y < v);
     }
 
     [Fact]

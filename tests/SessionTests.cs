@@ -237,4 +237,14 @@ public class SessionTests : GameTest
         Assert.Contains("error: Invalid character number : 12", Log);
         Assert.Null(GameObject.Find("[Player:2] Avatar"));
     }
+
+    [Fact]
+    public void J16_LocalControllerWithoutAvatarSendsItNothing()
+    {
+        Do("call NetworkManager characterCount 0");
+        HostSession();
+        Do("down W", "frames 3");
+        Assert.Contains("error: Invalid character number : 0", Log);
+        Assert.DoesNotContain(Errors, l => l.Contains("Exception"));
+    }
 }

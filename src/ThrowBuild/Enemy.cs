@@ -214,7 +214,7 @@ namespace ThrowBuild
                 }
             }
 
-            RPC_SetTarget(closestPlayer.transform);
+            RPC_SetTarget(closestPlayer != null ? closestPlayer.transform : null);
         }
 
         protected bool isTargetInSightRange()

@@ -82,6 +82,45 @@ namespace ThrowBuild
         }
 
         /// <summary>
+        /// The actions are shared assets, so the handlers added in Awake are removed when this
+        /// object goes away.
+        /// </summary>
+        void OnDestroy()
+        {
+            rightPickUpAction.action.started -= OnRightPickUp;
+            rightPickUpAction.action.canceled -= OnRightPickUp;
+            leftPickUpAction.action.started -= OnLeftPickUp;
+            leftPickUpAction.action.canceled -= OnLeftPickUp;
+
+            rightWeaponDropAction.action.started -= OnRightWeaponDrop;
+            rightWeaponDropAction.action.canceled -= OnRightWeaponDrop;
+            leftWeaponDropAction.action.started -= OnLeftWeaponDrop;
+            leftWeaponDropAction.action.canceled -= OnLeftWeaponDrop;
+
+            rightPartyAction.action.started -= OnRightParty;
+            rightPartyAction.action.canceled -= OnRightParty;
+            leftPartyAction.action.started -= OnLeftParty;
+            leftPartyAction.action.canceled -= OnLeftParty;
+
+            rightUseAction.action.started -= OnRightUse;
+            rightUseAction.action.canceled -= OnRightUse;
+            leftUseAction.action.started -= OnLeftUse;
+            leftUseAction.action.canceled -= OnLeftUse;
+
+            moveAction.action.performed -= OnMove;
+            moveAction.action.canceled -= OnMove;
+            runAction.action.started -= OnRun;
+            runAction.action.performed -= OnRun;
+            runAction.action.canceled -= OnRun;
+            leftPunchAction.action.started -= OnLeftPunch;
+            leftPunchAction.action.canceled -= OnLeftPunch;
+            rightPunchAction.action.started -= OnRightPunch;
+            rightPunchAction.action.canceled -= OnRightPunch;
+            jumpAction.action.started -= OnJump;
+            jumpAction.action.canceled -= OnJump;
+        }
+
+        /// <summary>
         /// The use actions are not enabled here; they only become active through ButtonSwitchToUse.
         /// </summary>
         private void OnEnable()
@@ -296,12 +335,12 @@ namespace ThrowBuild
         }
 
         /// <summary>
-        /// The party flag only changes while that hand holds an item or object, so a release after
-        /// dropping leaves the last value in place.
+        /// A press only counts while that hand holds an item or object; a release always counts, so
+        /// one after dropping does not leave the flag set.
         /// </summary>
         public void RightPartyInput(bool newPartyState)
         {
-            if (playerAvatarScript.rightItemAttached || playerAvatarScript.rightObjectAttached)
+            if (playerAvatarScript.rightItemAttached || playerAvatarScript.rightObjectAttached || !newPartyState)
             {
                 NetworkManager.Instance.data.rightParty = newPartyState;
             }
@@ -309,7 +348,7 @@ namespace ThrowBuild
         
         public void LeftPartyInput(bool newPartyState)
         {
-            if (playerAvatarScript.leftItemAttached || playerAvatarScript.leftObjectAttached)
+            if (playerAvatarScript.leftItemAttached || playerAvatarScript.leftObjectAttached || !newPartyState)
             {
                 NetworkManager.Instance.data.leftParty = newPartyState;
             }
@@ -319,11 +358,12 @@ namespace ThrowBuild
         
         
         /// <summary>
-        /// Use is gated on an attached item only, so a held object alone never sets the use flag.
+        /// Use is gated on an attached item only, so a held object alone never sets the use flag;
+        /// a release always clears it.
         /// </summary>
         public void RightUseInput(bool newRightItemState)
         {
-            if (playerAvatarScript.rightItemAttached)
+            if (playerAvatarScript.rightItemAttached || !newRightItemState)
             {
                 NetworkManager.Instance.data.rightUse = newRightItemState;
             }
@@ -331,7 +371,7 @@ namespace ThrowBuild
         
         public void LeftUseInput(bool newLeftItemState)
         {
-            if (playerAvatarScript.leftItemAttached)
+            if (playerAvatarScript.leftItemAttached || !newLeftItemState)
             {
                 NetworkManager.Instance.data.leftUse = newLeftItemState;
             }
