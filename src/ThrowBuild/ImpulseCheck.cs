@@ -46,18 +46,14 @@ namespace ThrowBuild
                         // Knockback pushes along the hitter's forward, not the contact normal.
                         ragdollPlayerController.Knockback(500f, other.gameObject.transform.forward);
 
-                        ContactPoint point = other.GetContact(0);
-                        var hitPoint = point.point;
-                        RPC_PlayHitEffect(hitPoint);
+                        RPC_PlayHitEffect(other.GetContact(0).point);
                     }
                 }
                 else if (other.gameObject.CompareTag("Bullet"))
                 {
                     ragdollPlayerController.Damage(20);
                     ragdollPlayerController.Knockback(500f, other.gameObject.transform.forward);
-                    ContactPoint contactPoint = other.GetContact(0);
-                    Vector3 hitPoint = contactPoint.point;
-                    RPC_PlayHitEffect(hitPoint);
+                    RPC_PlayHitEffect(other.GetContact(0).point);
                 }
             }
         }
@@ -69,8 +65,8 @@ namespace ThrowBuild
         [Rpc(RpcSources.StateAuthority, RpcTargets.All, HostMode = RpcHostMode.SourceIsHostPlayer)]
         void RPC_PlayHitEffect(Vector3 hitPoint)
         {
-            GameObject temp = GameObject.Instantiate(ragdollPlayerController.hitEffectPrefab, hitPoint, Quaternion.identity);
-            Destroy(temp.gameObject, 1);
+            GameObject hitEffect = GameObject.Instantiate(ragdollPlayerController.hitEffectPrefab, hitPoint, Quaternion.identity);
+            Destroy(hitEffect, 1);
         }
     }
 }
