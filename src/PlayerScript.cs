@@ -85,19 +85,18 @@ public class PlayerScript : NetworkBehaviour
         // nothing is sent to the avatar.
         if (HasInputAuthority && _playerAvatarScript != null)
         {
-            Vector3 tempAimPoint;
-            if (GetAimPoint(out tempAimPoint))
+            if (GetAimPoint(out Vector3 aimPoint))
             {
-                RPC_AimPointUpdate(tempAimPoint, true);
+                RPC_AimPointUpdate(aimPoint, true);
             }
             else
             {
                 // When the ray hits nothing, a zero point is still sent with isAiming false. The
                 // avatar therefore always gets a fresh aim state each tick.
-                RPC_AimPointUpdate(new Vector3(0f, 0f, 0f), false);
+                RPC_AimPointUpdate(Vector3.zero, false);
             }
 
-            SetCameraTarget(_playerAvatarScript.ragdollPlayer.transform.parent.transform);
+            SetCameraTarget(_playerAvatarScript.ragdollPlayer.transform.parent);
 
             
             // The main camera may not exist yet at Spawned time, or may be replaced, so it is
