@@ -96,9 +96,9 @@ public class NetworkManager : MonoBehaviour, INetworkRunnerCallbacks
                
                if(SceneManager.GetActiveScene().buildIndex == 1)
                {
-                   var battleLobbyUIManager = GameObject.Find("BattleLobby").GetComponent<BattleLobbyScript>();
+                   var battleLobbyScript = GameObject.Find("BattleLobby").GetComponent<BattleLobbyScript>();
                    // Only scene 1 has the lobby head count, so the RPC goes out only there.
-                   _battleUIScript.RPC_HeadCountUpdate(battleLobbyUIManager.ReadyPlayerCount, Instance.ActivePlayersCount());
+                   _battleUIScript.RPC_HeadCountUpdate(battleLobbyScript.ReadyPlayerCount, Instance.ActivePlayersCount());
                  
                }                
             
@@ -124,8 +124,7 @@ public class NetworkManager : MonoBehaviour, INetworkRunnerCallbacks
             // Looks the runner up on first use, because this can run before any runner is stored.
             GetNetworkRunner();
         }
-        var numOfHeads = _runner.ActivePlayers.Count();
-        return numOfHeads;
+        return _runner.ActivePlayers.Count();
     }
 
     public void GetNetworkRunner()
@@ -280,8 +279,7 @@ public class NetworkManager : MonoBehaviour, INetworkRunnerCallbacks
                     networkPlayerObject =  runner.Spawn(_team1PlayerPrefab, _spawnPointPosition, Quaternion.identity, player);
                  
                     
-                    GameObject playerGameobj = networkPlayerObject.gameObject;
-                    var playerScript = playerGameobj.GetComponent<PlayerScript>();
+                    var playerScript = networkPlayerObject.GetComponent<PlayerScript>();
                    
                     // The spawn slot index is the team number: the third player enumerated gets
                     // child 2 and team 2.
