@@ -226,13 +226,13 @@ public class PickableItemDetecter : NetworkBehaviour
         {
             inputValueManager.ButtonSwitchToUse(isRightHand,false);
         }
-        var pistol = pickedItem.GetComponent<IGun>();
-        if (pistol != null)
+        var gun = pickedItem.GetComponent<IGun>();
+        if (gun != null)
         {
             // These are RPCs on the player script, so each peer running this attach sends its own
             // show and update calls.
             playerAvatarScript.playerScript.RPC_ActivateAmmoText(isRightHand);
-            playerAvatarScript.playerScript.RPC_PistolAmmoTextUpdate(pistol.CurrentAmmo, pistol.MaxAmmo, pistol.CurrentMagazine, isRightHand);
+            playerAvatarScript.playerScript.RPC_PistolAmmoTextUpdate(gun.CurrentAmmo, gun.MaxAmmo, gun.CurrentMagazine, isRightHand);
             Debug.Log("&&&&&&&&&&");
             Debug.Log(playerAvatarScript.isContactingRightItem + " " + playerAvatarScript.playerController.HasInputAuthority);
         }
@@ -258,14 +258,14 @@ public class PickableItemDetecter : NetworkBehaviour
         {
             Debug.Log("DettachWeaponFinally");
 
-            var isUsable = pickedItem.GetComponent<IUsable>();
-            if (isUsable != null)
+            var usable = pickedItem.GetComponent<IUsable>();
+            if (usable != null)
             {
                 // Only the state authority stops firing, because Pistol.Shoot acts only on that
                 // peer.
                 if (playerAvatarScript.playerController.HasStateAuthority)
                 {
-                    isUsable.StopUse(playerAvatarScript, isRightHand);
+                    usable.StopUse(playerAvatarScript, isRightHand);
                 }
                 if (playerAvatarScript.playerController.HasInputAuthority)
                 {
