@@ -321,11 +321,11 @@ public class PlayerAvatarScript : NetworkBehaviour
             // Walking and running are exclusive each tick, chosen by the run input alone.
             if (!data.isRunning)        // 달리기 입력값 체크
             {
-                PlayerMovement(new Vector2(data.moveDirection.x, data.moveDirection.y), CameraRotation);   // 걷기 상태 체크
+                PlayerMovement(data.moveDirection, CameraRotation);   // 걷기 상태 체크
             }
             else if (data.isRunning)
             {
-                PlayerRun(new Vector2(data.moveDirection.x, data.moveDirection.y), CameraRotation);        // 달리기 상태 체크
+                PlayerRun(data.moveDirection, CameraRotation);        // 달리기 상태 체크
             }
             #endregion
 

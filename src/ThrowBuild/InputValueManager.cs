@@ -286,8 +286,7 @@ namespace ThrowBuild
         
         public void OnMove(InputAction.CallbackContext obj)
         {
-            Vector2 movementInput = obj.ReadValue<Vector2>();
-            MoveInput(movementInput);
+            MoveInput(obj.ReadValue<Vector2>());
         }
         
         public void OnRun(InputAction.CallbackContext obj)
