@@ -16,7 +16,7 @@ public class Bomb : NetworkBehaviour, IParty
     public float maxExplosionDamage = 300f;
     public float maxExplosionKnockBack = 2000f;
 
-    private float emitDuration;
+    private float idleDuration;
     private bool explosionComplete = false;
     private float emissionDuration = .15f;
     public int emissionTimePerSec = 2;
@@ -38,7 +38,7 @@ public class Bomb : NetworkBehaviour, IParty
        _renderer = gameObject.GetComponent<Renderer>();
        idleMaterial = _renderer.material;
        // Each flash cycle lasts 0.5 s: 0.15 s lit and 0.35 s idle.
-       emitDuration = .5f - emissionDuration;
+       idleDuration = .5f - emissionDuration;
 
        _meshRenderer = GetComponent<MeshRenderer>();
     }
@@ -78,7 +78,7 @@ public class Bomb : NetworkBehaviour, IParty
            RPC_ToggleMaterial();
            yield return new WaitForSeconds(emissionDuration);
            RPC_ToggleMaterial();
-           yield return new WaitForSeconds(emitDuration);
+           yield return new WaitForSeconds(idleDuration);
         }
 
         Explode(playerAvatarScript, isRightHand);
